@@ -23,7 +23,7 @@ namespace telverio.helper.UI.Persitent
         public QueueMode(IQueueSettings queueSettings, IKernel kernel,  ILogger logger) : base(kernel,logger)
         {
             _factory = new ConnectionFactory {
-                Uri = GetUri(queueSettings)
+                Uri = new Uri(GetUri(queueSettings))
             };
 
             _queueName = queueSettings.QueueName;
