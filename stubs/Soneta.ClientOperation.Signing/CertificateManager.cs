@@ -28,14 +28,9 @@ namespace Soneta.ClientOperation.Signing
         {
             var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
-            try
-            {
-                return store.Certificates;
-            }
-            finally
-            {
-                store.Close();
-            }
+            var certificates = new X509Certificate2Collection(store.Certificates);
+            store.Close();
+            return certificates;
         }
     }
 }
