@@ -11,13 +11,14 @@ namespace telverio.helper.UI.Persitent
 {
     public abstract class PersistentAppBase : Application, IDisposable
     {
-        private readonly LogWindow _logWindow = new LogWindow();
+        private readonly LogWindow _logWindow;
 
         protected PersistentAppBase(IKernel kernel, ILogger logger)
         {
             Kernel = kernel;
             Logger = logger;
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            _logWindow = new LogWindow();
             NotifyIcon = new NotifyIcon
             {
                 Icon = SystemIcons.Application,
