@@ -31,5 +31,15 @@ namespace telverio.helper.Tests
             var error = Request("SIGN:to nie base64!").GetResponse().Match(signed => null, e => e);
             Assert.IsType<FormatException>(error);
         }
+
+        [Theory]
+        [InlineData("NOPE:abc")]
+        [InlineData("NOPE")]
+        public void AnUnknownCommandGivesAnError(string body)
+        {
+            var request = Request(body);
+            Assert.Equal("NOPE", request.Command);
+            Assert.Equal("Błędna komenda: NOPE", request.GetResponse().Match(value => value, e => e.Message));
+        }
     }
 }

@@ -16,14 +16,17 @@ namespace telverio.helper.UI.Persitent
         {
             _kernel = kernel;
             var request = Encoding.UTF8.GetString(body);
-            var splittedRequest = request.Split(':');
+            var splittedRequest = request.Split(new[] { ':' }, 2);
             _command = splittedRequest[0];
-            _args = splittedRequest[1];
+            _args = splittedRequest.Length > 1 ? splittedRequest[1] : string.Empty;
         }
 
         public string Command => _command;
         public Option<string, Exception> GetResponse() {
-            return _kernel.Get<RdpCommand>(Command).DoAction(_args);            
+            var command = _kernel.TryGet<RdpCommand>(Command);
+            if (command == null)
+                return Option.None<string, Exception>(new InvalidOperationException($"Błędna komenda: {Command}"));
+            return command.DoAction(_args);
         }        
     }
 }
