@@ -28,17 +28,20 @@ namespace telverio.helper.UI.Persitent
 
             _queueName = queueSettings.QueueName;
             _cancellationToken = new CancellationTokenSource();
-            try
+            Task.Factory.StartNew(() =>
             {
-                Task.Factory.StartNew(RunListener, _cancellationToken.Token);
-            }
-            catch (Exception e)
-            {
+                try
+                {
+                    RunListener();
+                }
+                catch (Exception e) when (!_cancellationToken.IsCancellationRequested)
+                {
                 
-                Logger.FatalException($"Could not connect to queue: {queueSettings.QueueServerName} --- ex: {e.Message}", e);
-                NotifyIcon.ShowBalloonTip(500, "Błąd", e.Message, System.Windows.Forms.ToolTipIcon.Error);
-                Environment.Exit(3);                
-            }
+                    Logger.FatalException($"Could not connect to queue: {queueSettings.QueueServerName} --- ex: {e.Message}", e);
+                    NotifyIcon.ShowBalloonTip(500, "Błąd", e.Message, System.Windows.Forms.ToolTipIcon.Error);
+                    Environment.Exit(3);                
+                }
+            }, _cancellationToken.Token);
             Exit += (s, e) => {
                 if (_cancellationToken != null)
                 {
