@@ -80,13 +80,23 @@ namespace telverio.helper.UI.Persitent
             {
                 signManager = new SignManager(cManager);  
             }
-            catch (Exception)
+            catch (Exception exc)
             {
-                Logger.Info("Failed to initialize SignManager.");
+                Logger.FatalException($"Failed to initialize SignManager: {exc.Message}", exc);
                 return;
             }
             
-            using (var zip = ZipFile.Read(e.FullPath))
+            ZipFile zip;
+            try
+            {
+                zip = ZipFile.Read(e.FullPath);
+            }
+            catch (Exception exc)
+            {
+                Logger.FatalException($"Error during reading {e.FullPath}: {exc.Message}", exc);
+                return;
+            }
+            using (zip)
             {
                 if (e.FullPath == null)
                 {
@@ -102,8 +112,8 @@ namespace telverio.helper.UI.Persitent
                             entry.Extract(ms);
                             try
                             {
-                                var xades = _signManager.SignXades256(ms.ReadAllBytes(), _thumbprint);
-                                output.AddEntry(entry.FileName + ".xades", xades);
+                                var xades = signManager.SignXades256(ms.ReadAllBytes(), thumbprint);
+                                output.UpdateEntry(entry.FileName + ".xades", xades);
                             }
                             catch (Exception ex)
                             {
