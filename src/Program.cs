@@ -49,21 +49,21 @@ namespace telverio.helper {
             SetupCertificatesValidation();
             if (args.Length == 1 && "/rdp".Equals(args[0]))
             {                
-                SetupNInjectForPersistendMode();
+                SetupNInjectForPersistentMode();
                 _kernel.Get<RdpMode>().Run();
                 return;
             }
 
             if (args.Length == 1 && "/filewatcher".Equals(args[0]))
             {
-                SetupNInjectForPersistendMode();
+                SetupNInjectForPersistentMode();
                 _kernel.Get<FileWatcherMode>().Run();
                 return;
             }
 
             if (args.Length == 1 && "/queue".Equals(args[0]))
             {
-                SetupNInjectForPersistendMode();
+                SetupNInjectForPersistentMode();
                 _kernel.Get<QueueMode>().Run();
                 return;
             }
@@ -84,7 +84,7 @@ namespace telverio.helper {
             _logger = _kernel.Get<ILogger>();
         }
 
-        private static void SetupNInjectForPersistendMode()
+        private static void SetupNInjectForPersistentMode()
         {
             _kernel = new StandardKernel(new StandardModule(), new RdpCommandModule());
             _logger = _kernel.Get<ILogger>();
